@@ -11,11 +11,11 @@ static class Program {
             // Each printer entry is 2 bytes.
             int count = DnpPrinterInfo.GetPrinterPortNum(data);
             for (int i = 0; i < count; i++) {
-                int o = i * 2;
+                int offset = i * 2;
                 // The first byte of each entry holds the printer type. The bounds check stops a
                 // count above 32 (64 bytes / 2) from reading past the buffer; e.g. entry 3 starts
                 // at byte 6.
-                if (o < data.Length && data[o] == Ds620PrinterType) {
+                if (offset < data.Length && data[offset] == Ds620PrinterType) {
                     int initialCount = DnpPrinterInfo.GetInitialMediaCount(i);
                     int status = DnpPrinterInfo.GetStatus(i);
                     int remaining = DnpPrinterInfo.GetMediaCounter(i);
